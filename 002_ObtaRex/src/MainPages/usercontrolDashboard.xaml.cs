@@ -1,6 +1,5 @@
 using ObtaRex.Models;
 using LiveCharts;
-using LiveCharts.Configurations;
 using LiveCharts.Wpf;
 using System;
 using System.Collections.ObjectModel;
