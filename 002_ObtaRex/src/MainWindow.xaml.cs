@@ -58,20 +58,17 @@ namespace ObtaRex
                 UserControl currentPage = frmMain.NavigationService.Content as UserControl;
                 if (currentPage.Name == "UCKala")
                 {
-                    usercontrolKala p = new usercontrolKala();
-                    p.btnAddKala_Click(sender, e);
+                    ((usercontrolKala)currentPage).btnAddKala_Click(sender, e);
                     e.Handled = true;
                 }
                 if (currentPage.Name == "UCCustomer")
                 {
-                    usercontrolCustomer p = new usercontrolCustomer();
-                    p.btnAddCustomer_Click(sender, e);
+                    ((usercontrolCustomer)currentPage).btnAddCustomer_Click(sender, e);
                     e.Handled = true;
                 }
                 if (currentPage.Name == "UCInvoice")
                 {
-                    usercontrolInvoice p = new usercontrolInvoice();
-                    p.btnAddInvoice_Click(sender, e);
+                    ((usercontrolInvoice)currentPage).btnAddInvoice_Click(sender, e);
                     e.Handled = true;
                 }
             }
@@ -705,8 +702,7 @@ namespace ObtaRex
                             .Init(idtax, new SignatoryConfig(pvkey), new NormalProperties(ClientType.SAMANEH_HAFEZE, version), baseUrl);
 
                 var serverInfo = TaxApiService.Instance.TaxApis.GetServerInformation();
-                AppSetting.RequestTheToken();
-                return true;
+                return AppSetting.RequestTheToken();
             }
             catch (Exception ex)
             {
@@ -843,15 +839,14 @@ namespace ObtaRex
 
         private void btnUpdate_Click(object sender, RoutedEventArgs e)
         {
-            // The button is enabled again only after the request finishes. If the request throws,
-            // it stays disabled.
+            // The button is enabled again once the request finishes, whether or not it throws.
             btnUpdate.IsEnabled = false;
             var th = new System.Threading.Thread(() =>
             {
                 this.Dispatcher.Invoke(async () =>
                 {
-                    await RequestToSiteAsync();
-                    btnUpdate.IsEnabled = true;
+                    try { await RequestToSiteAsync(); }
+                    finally { btnUpdate.IsEnabled = true; }
                 });
             })
             { IsBackground = true };
@@ -940,7 +935,7 @@ namespace ObtaRex
 
         private void btnSupport_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start("https://www.goftino.com/c/CHAT_ID_PLACEHOLDER");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.goftino.com/c/CHAT_ID_PLACEHOLDER") { UseShellExecute = true });
         }
 
         /// <summary>

@@ -60,10 +60,12 @@ namespace ObtaRex.MainPages
             {
                 Dispatcher.Invoke(async () =>
                 {
-                    await RequestToSiteAsync();
-                    btnActivate.IsEnabled = true;
-                    btnDemo.IsEnabled = true;
-                    return;
+                    try { await RequestToSiteAsync(); }
+                    finally
+                    {
+                        btnActivate.IsEnabled = true;
+                        btnDemo.IsEnabled = true;
+                    }
                 });
                 ;
 

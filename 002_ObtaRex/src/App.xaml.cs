@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using System.Windows;
+using ObtaRex.MainPages;
+using ObtaRex.Models;
+
+namespace ObtaRex
+{
+    /// <summary>
+    /// The start: the licence gate, then the main window. Until the main window is shown the program
+    /// shuts down only explicitly, so closing the activation dialog does not end it by itself.
+    /// </summary>
+    public partial class App : Application
+    {
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            string licenseFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "license_Brivoro.lic");
+            var license = LicenseApplication.LoadLicenseFromFile(licenseFile);
+            if (license == null || license.EndDate < DateTime.Now)
+            {
+                var activation = new winActivation() { InApp = false };
+                license = activation.ShowDialog() == true ? LicenseApplication.LoadLicenseFromFile(licenseFile) : null;
+                if (license == null)
+                {
+                    Shutdown();
+                    return;
+                }
+            }
+            AppSetting.Demo = license.SerialNumber == "Demo";
+
+            MainWindow = new MainWindow();
+            ShutdownMode = ShutdownMode.OnMainWindowClose;
+            MainWindow.Show();
+        }
+    }
+}
