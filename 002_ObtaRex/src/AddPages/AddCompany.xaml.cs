@@ -66,6 +66,9 @@ namespace ObtaRex.AddPages
                 if (IDCompany == 0)
                     unitOfWork.CompanyRepository.Insert(company);
                 unitOfWork.CompanyRepository.Save();
+                // Opening the new company's database creates it, so the backup finds its file.
+                if (IDCompany == 0)
+                    new UnitOfWork(company.DbName).Dispose();
             }
 
             winMessageDialog success = new winMessageDialog(false, "عملیات موفق", "اطلاعات شرکت با موفقیت ذخیره شد", "success");
