@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Windows;
 using ObtaRex.MainPages;
 using ObtaRex.Models;
@@ -15,12 +14,11 @@ namespace ObtaRex
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            string licenseFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "license_Brivoro.lic");
-            var license = LicenseApplication.LoadLicenseFromFile(licenseFile);
+            var license = LicenseApplication.LoadLicenseFromFile(LicenseApplication.LicenseFile);
             if (license == null || license.EndDate < DateTime.Now)
             {
                 var activation = new winActivation() { InApp = false };
-                license = activation.ShowDialog() == true ? LicenseApplication.LoadLicenseFromFile(licenseFile) : null;
+                license = activation.ShowDialog() == true ? LicenseApplication.LoadLicenseFromFile(LicenseApplication.LicenseFile) : null;
                 if (license == null)
                 {
                     Shutdown();

@@ -13,7 +13,7 @@ namespace ObtaRex
     /// </summary>
     public class LicenseApplication
     {
-        private static string LicenseFile => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "license_Brivoro.lic");
+        public static string LicenseFile => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "license_Brivoro.lic");
         private static string PrivateKeyFile => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "license_private.pem");
         private static string PublicKeyFile => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "license_public.pem");
 

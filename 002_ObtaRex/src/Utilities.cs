@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 
 namespace ObtaRex
 {
@@ -20,7 +19,7 @@ namespace ObtaRex
         /// </summary>
         public static string GetSerialApp()
         {
-            var license = LicenseApplication.LoadLicenseFromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "license_Brivoro.lic"));
+            var license = LicenseApplication.LoadLicenseFromFile(LicenseApplication.LicenseFile);
             return license?.SerialNumber ?? "";
         }
 
