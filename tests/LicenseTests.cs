@@ -33,6 +33,13 @@ namespace ObtaRex.Tests
             Assert.Equal("Demo", license.SerialNumber);
             Assert.InRange(license.EndDate, DateTime.Now.AddDays(29), DateTime.Now.AddDays(30));
             Assert.Equal("Demo", Utilities.GetSerialApp());
+
+            // A device gets one demo: taken again after it expired, it keeps the expired end date.
+            var expired = DateTime.Today.AddDays(-1);
+            LicenseApplication.CreateLifeLicense("", "Demo", "1", expired.AddDays(-30), expired);
+            LicenseApplication.CreatePubPvKey();
+            LicenseApplication.CreateDemoLicense();
+            Assert.Equal(expired, LicenseApplication.LoadLicenseFromFile(LicenseFile).EndDate);
         }
 
         [Fact]

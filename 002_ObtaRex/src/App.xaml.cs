@@ -19,7 +19,7 @@ namespace ObtaRex
             {
                 var activation = new winActivation() { InApp = false };
                 license = activation.ShowDialog() == true ? LicenseApplication.LoadLicenseFromFile(LicenseApplication.LicenseFile) : null;
-                if (license == null)
+                if (license == null || license.EndDate < DateTime.Now)
                 {
                     Shutdown();
                     return;

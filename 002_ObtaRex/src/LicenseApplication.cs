@@ -99,11 +99,17 @@ namespace ObtaRex
         }
 
         /// <summary>
-        /// A demo licence, serial "Demo", for 30 days from now.
+        /// A demo licence, serial "Demo". A device gets one demo: when the licence file already holds a
+        /// demo, the new one keeps its start and end dates; only without one does it run 30 days from now.
+        /// The file is read as it stands, not verified, since the demo button makes a new key pair first.
         /// </summary>
         public static void CreateDemoLicense()
         {
-            CreateLifeLicense("", "Demo", "1", DateTime.Now, DateTime.Now.AddDays(30));
+            var demo = File.Exists(LicenseFile) ? JsonConvert.DeserializeObject<LicenseApplication>(File.ReadAllText(LicenseFile)) : null;
+            if (demo?.SerialNumber == "Demo")
+                CreateLifeLicense("", "Demo", "1", demo.StartDate, demo.EndDate);
+            else
+                CreateLifeLicense("", "Demo", "1", DateTime.Now, DateTime.Now.AddDays(30));
         }
     }
 }
