@@ -36,7 +36,14 @@ namespace ObtaRex.Tests
                 Assert.Equal("true", unitofwork.ApplicationSettingRepository.GetByKey("maximize_mainwindow").Value);
                 Assert.NotNull(unitofwork.ApplicationSettingRepository.GetByKey("tax_apiversion"));
                 Assert.Equal('0', unitofwork.ApplicationSettingRepository.GetByKey("StoreState").Value[10]);
+
+                // A detached copy of a setting already loaded replaces the loaded one.
+                var loaded = unitofwork.ApplicationSettingRepository.GetByKey("maximize_mainwindow");
+                Assert.True(unitofwork.ApplicationSettingRepository.Update(new ApplicationSettingModel { ID = loaded.ID, Key = loaded.Key, Value = "false" }));
+                unitofwork.ApplicationSettingRepository.Save();
             }
+            using (var unitofwork = new UnitOfWork("Maindb"))
+                Assert.Equal("false", unitofwork.ApplicationSettingRepository.GetByKey("maximize_mainwindow").Value);
         }
 
         [DatabaseFact]

@@ -30,8 +30,7 @@ namespace ObtaRex.Repository
             try
             {
                 var applicationSetting = GetById(id);
-                Delete(applicationSetting);
-                return true;
+                return Delete(applicationSetting);
             }
             catch (Exception)
             {
@@ -80,7 +79,7 @@ namespace ObtaRex.Repository
                 var isTracked = _db.Set<ApplicationSettingModel>().Local.FirstOrDefault(c => c.ID == app.ID);
                 if (isTracked != null)
                 {
-                    _db.Entry(app).State = System.Data.Entity.EntityState.Detached;
+                    _db.Entry(isTracked).State = System.Data.Entity.EntityState.Detached;
                 }
                 _db.Entry(app).State = System.Data.Entity.EntityState.Modified;
                 return true;

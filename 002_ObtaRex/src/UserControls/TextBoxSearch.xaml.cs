@@ -46,7 +46,8 @@ namespace ObtaRex.UserControls
         {
             var control = (TextBoxSearch)d;
             var collectionView = CollectionViewSource.GetDefaultView(e.NewValue);
-            collectionView.Filter = control.FilterData;
+            if (collectionView != null)
+                collectionView.Filter = control.FilterData;
             control._collectionView = collectionView;
         }
 

@@ -47,7 +47,20 @@ namespace ObtaRex.UtilityPages
                 string xmlFilePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AllStuffId.xml");
                 if (System.IO.File.Exists(xmlFilePath))
                 {                   
-                    xmlDoc.Load(xmlFilePath);
+                    try
+                    {
+                        xmlDoc.Load(xmlFilePath);
+                    }
+                    catch (Exception ex)
+                    {
+                        Dispatcher.Invoke(() =>
+                        {
+                            lblPleaseWait.Visibility = Visibility.Hidden;
+                            winMessageDialog win = new winMessageDialog(false, "خطا", "خواندن اطلاعات شناسه های کالا و خدمت با خطا مواجه شد" + Environment.NewLine + ex.Message, "error");
+                            win.ShowDialog();
+                        });
+                        return;
+                    }
                     Dispatcher.Invoke(() => {                        
                         try
                         {
@@ -172,6 +185,8 @@ namespace ObtaRex.UtilityPages
                 prgbarDownload.Value = 0;
                 client.DownloadProgressChanged += (s, arg) =>
                 {
+                    if (arg.TotalBytesToReceive <= 0)
+                        return;
                     double percent = ((double)arg.BytesReceived / arg.TotalBytesToReceive) * 100;
                     prgbarDownload.Value = percent;
                 };
@@ -179,25 +194,33 @@ namespace ObtaRex.UtilityPages
                 string appPath = AppDomain.CurrentDomain.BaseDirectory;
 
                 string targetFile = System.IO.Path.Combine(appPath, "AllStuffId.zip");
-                await client.DownloadFileTaskAsync(url, targetFile);
-
-                string directoryPath = AppDomain.CurrentDomain.BaseDirectory;
-                string fileNamePath = System.IO.Path.Combine(directoryPath, "AllStuffId.zip");
-                if (System.IO.File.Exists(fileNamePath))
+                try
                 {
-                    string basePath = System.IO.Path.GetFullPath(directoryPath);
-                    if (!basePath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
-                        basePath += System.IO.Path.DirectorySeparatorChar;
-                    using (ZipFile zip = ZipFile.Read(fileNamePath))
+                    await client.DownloadFileTaskAsync(url, targetFile);
+
+                    string directoryPath = AppDomain.CurrentDomain.BaseDirectory;
+                    string fileNamePath = System.IO.Path.Combine(directoryPath, "AllStuffId.zip");
+                    if (System.IO.File.Exists(fileNamePath))
                     {
-                        foreach (ZipEntry file in zip)
+                        string basePath = System.IO.Path.GetFullPath(directoryPath);
+                        if (!basePath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+                            basePath += System.IO.Path.DirectorySeparatorChar;
+                        using (ZipFile zip = ZipFile.Read(fileNamePath))
                         {
-                            string destinationPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(basePath, file.FileName));
-                            if (!destinationPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
-                                continue;
-                            file.Extract(directoryPath, ExtractExistingFileAction.OverwriteSilently);
+                            foreach (ZipEntry file in zip)
+                            {
+                                string destinationPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(basePath, file.FileName));
+                                if (!destinationPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
+                                    continue;
+                                file.Extract(directoryPath, ExtractExistingFileAction.OverwriteSilently);
+                            }
                         }
                     }
+                }
+                catch (Exception ex)
+                {
+                    winMessageDialog win = new winMessageDialog(false, "خطا", "دانلود اطلاعات شناسه های کالا و خدمت با خطا مواجه شد" + Environment.NewLine + ex.Message, "error");
+                    win.ShowDialog();
                 }
 
                 datagridStuffId.IsEnabled = true;

@@ -50,6 +50,8 @@ namespace ObtaRex.UtilityPages
                 prgbarDownload.Value = 0;
                 client.DownloadProgressChanged += (s, arg) =>
                 {
+                    if (arg.TotalBytesToReceive <= 0)
+                        return;
                     double percent = ((double)arg.BytesReceived / arg.TotalBytesToReceive) * 100;
                     prgbarDownload.Value = percent;
                     lblPercent.Text = "% " + percent.ToString("#.##");
@@ -58,7 +60,17 @@ namespace ObtaRex.UtilityPages
                 string appPath = AppDomain.CurrentDomain.BaseDirectory;
 
                 string targetFile = IOmy.Path.Combine(appPath, "UpdateFile.zip");
-                await client.DownloadFileTaskAsync(UrlDownload, targetFile);
+                try
+                {
+                    await client.DownloadFileTaskAsync(UrlDownload, targetFile);
+                }
+                catch (Exception ex)
+                {
+                    btnUpdate.IsEnabled = true;
+                    winMessageDialog win = new winMessageDialog(false, "خطا", "دانلود بروزرسانی با خطا مواجه شد" + Environment.NewLine + ex.Message, "error");
+                    win.ShowDialog();
+                    return;
+                }
                 btnUpdate.IsEnabled = true;
                 Process.Start(IOmy.Path.Combine(appPath, "Updater.exe"));
                 Application.Current.Shutdown();
