@@ -9,14 +9,14 @@ namespace ObtaRex.Tests
 {
     public class UpdaterTests
     {
-        // The updater's own build output: <root>/001_Updater/bin/<Configuration>/net10.0, found from
+        // The updater's own build output: <root>/Updater/bin/<Configuration>/net10.0, found from
         // this assembly's <root>/tests/bin/<Configuration>/<framework>.
         private static string UpdaterOutput()
         {
             var testDir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             var configuration = testDir.Parent.Name;
             var root = testDir.Parent.Parent.Parent.Parent.FullName;
-            return Path.Combine(root, "001_Updater", "bin", configuration, "net10.0");
+            return Path.Combine(root, "Updater", "bin", configuration, "net10.0");
         }
 
         [Fact]
