@@ -205,9 +205,9 @@ namespace ObtaRex
         /// </summary>
         private void CheshmakZanTimer_Tick(object sender, EventArgs e)
         {
-            if (btnUpdate.Background is SolidColorBrush whiteBrush)
+            if (btnUpdate.Background is SolidColorBrush background)
             {
-                if (whiteBrush.Color.ToString() == Application.Current.FindResource("GreenBrush").ToString())
+                if (background.Color.ToString() == Application.Current.FindResource("GreenBrush").ToString())
                 {
                     icoUpdate.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#6e7763"));
                     btnUpdate.Background = Brushes.Transparent;
@@ -233,8 +233,7 @@ namespace ObtaRex
             {
                 if (brdSupportStatus.Background is SolidColorBrush background)
                 {
-                    var bk_light = background;
-                    if (bk_light.Color.ToString() == Application.Current.FindResource("GreenBrush").ToString())
+                    if (background.Color.ToString() == Application.Current.FindResource("GreenBrush").ToString())
                     {
                         brdSupportStatus.Background = Brushes.Transparent;
                         icoSupportStatus.Foreground = (Brush)Application.Current.FindResource("GreenBrush");
@@ -259,8 +258,7 @@ namespace ObtaRex
             {
                 if (brdSupportStatus.Background is SolidColorBrush background)
                 {
-                    var isSupportOff = background;
-                    if (isSupportOff.Color.ToString() == Application.Current.FindResource("RedBrush").ToString())
+                    if (background.Color.ToString() == Application.Current.FindResource("RedBrush").ToString())
                     {
                         brdSupportStatus.Background = Brushes.Transparent;
                         icoSupportStatus.Foreground = (Brush)Application.Current.FindResource("RedBrush");
@@ -315,7 +313,7 @@ namespace ObtaRex
                     // file, the support badge and the update button untouched.
                     if (responseMessage.StatusCode == System.Net.HttpStatusCode.OK || responseMessage.StatusCode == System.Net.HttpStatusCode.Created)
                     {
-                        string content = (await responseMessage.Content.ReadAsStringAsync()).ToString();
+                        string content = await responseMessage.Content.ReadAsStringAsync();
 
                         dynamic objectResponse = JsonConvert.DeserializeObject(content);
 
@@ -701,7 +699,7 @@ namespace ObtaRex
                 TaxApiService.Instance
                             .Init(idtax, new SignatoryConfig(pvkey), new NormalProperties(ClientType.SAMANEH_HAFEZE, version), baseUrl);
 
-                var serverInfo = TaxApiService.Instance.TaxApis.GetServerInformation();
+                TaxApiService.Instance.TaxApis.GetServerInformation();
                 return AppSetting.RequestTheToken();
             }
             catch (Exception ex)
@@ -870,7 +868,7 @@ namespace ObtaRex
 
             if (responseMessage.StatusCode == System.Net.HttpStatusCode.OK || responseMessage.StatusCode == System.Net.HttpStatusCode.Created)
             {
-                string content = (await responseMessage.Content.ReadAsStringAsync()).ToString();
+                string content = await responseMessage.Content.ReadAsStringAsync();
 
                 dynamic objectResponse = JsonConvert.DeserializeObject(content);
 

@@ -26,8 +26,8 @@ namespace Updater
                     // beside "App", from passing the check.
                     if (!baseFull.EndsWith(Path.DirectorySeparatorChar.ToString()))
                         baseFull += Path.DirectorySeparatorChar;
-                    using (ZipFile zip1 = ZipFile.Read(zipPath))
-                        foreach (ZipEntry e in zip1)
+                    using (ZipFile zip = ZipFile.Read(zipPath))
+                        foreach (ZipEntry e in zip)
                         {
                             // Entries whose resolved path falls outside the tool's folder, such as
                             // names containing "..", are skipped so an archive cannot write

@@ -119,8 +119,7 @@ namespace ObtaRex.UserControls
                 var propertyName = properties.Find(_cellNameTemp, true);
                 if (propertyName != null)
                     SetValue(SelectedValueNameProperty, propertyName.GetValue(selectedItem)?.ToString());
-                var newEventArgs = new RoutedEventArgs(SelectedItemEvent, this);
-                RaiseEvent(newEventArgs);
+                RaiseEvent(new RoutedEventArgs(SelectedItemEvent, this));
                 txtSearch.Text = propertyName is not null ? propertyName.GetValue(selectedItem)?.ToString() : null;
                 dgData.Visibility = Visibility.Hidden;
             } 

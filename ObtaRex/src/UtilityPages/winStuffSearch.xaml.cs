@@ -198,21 +198,19 @@ namespace ObtaRex.UtilityPages
                 {
                     await client.DownloadFileTaskAsync(url, targetFile);
 
-                    string directoryPath = AppDomain.CurrentDomain.BaseDirectory;
-                    string fileNamePath = System.IO.Path.Combine(directoryPath, "AllStuffId.zip");
-                    if (System.IO.File.Exists(fileNamePath))
+                    if (System.IO.File.Exists(targetFile))
                     {
-                        string basePath = System.IO.Path.GetFullPath(directoryPath);
+                        string basePath = System.IO.Path.GetFullPath(appPath);
                         if (!basePath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                             basePath += System.IO.Path.DirectorySeparatorChar;
-                        using (ZipFile zip = ZipFile.Read(fileNamePath))
+                        using (ZipFile zip = ZipFile.Read(targetFile))
                         {
                             foreach (ZipEntry file in zip)
                             {
                                 string destinationPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(basePath, file.FileName));
                                 if (!destinationPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
                                     continue;
-                                file.Extract(directoryPath, ExtractExistingFileAction.OverwriteSilently);
+                                file.Extract(appPath, ExtractExistingFileAction.OverwriteSilently);
                             }
                         }
                     }

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using System.Diagnostics;
-using IOmy = System.IO;
 
 namespace ObtaRex.UtilityPages
 {
@@ -59,7 +58,7 @@ namespace ObtaRex.UtilityPages
 
                 string appPath = AppDomain.CurrentDomain.BaseDirectory;
 
-                string targetFile = IOmy.Path.Combine(appPath, "UpdateFile.zip");
+                string targetFile = System.IO.Path.Combine(appPath, "UpdateFile.zip");
                 try
                 {
                     await client.DownloadFileTaskAsync(UrlDownload, targetFile);
@@ -72,7 +71,7 @@ namespace ObtaRex.UtilityPages
                     return;
                 }
                 btnUpdate.IsEnabled = true;
-                Process.Start(IOmy.Path.Combine(appPath, "Updater.exe"));
+                Process.Start(System.IO.Path.Combine(appPath, "Updater.exe"));
                 Application.Current.Shutdown();
             }
         }
